@@ -1,0 +1,6 @@
+namespace MdbConvertAssister
+{
+	public partial class CTimer
+	{
+    };
+}
