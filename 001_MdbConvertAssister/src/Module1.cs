@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using CustomEdit;
-using CustomEdit.Entity;
 using MdbConvertAssister;
 
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 2)]
@@ -35,7 +34,7 @@ public struct CDb2FiledAndSendData
     public int m_FldOutIndex;
 }
 
-internal class Module1
+internal partial class Module1
 {
     // 1レコード分のフィールドを管理側のリストへ転記する
     internal static void CopyToManaged(List<SAssistOneLineWriteOfField> OneRecLine, ArrayList AssistMDBAlls)

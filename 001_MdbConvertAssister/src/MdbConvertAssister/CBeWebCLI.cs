@@ -3,6 +3,8 @@ namespace MdbConvertAssister
     //BeWeb用公開依存コードで管理側操作の為のクラス
     public partial class CBeWebCLI
     {
+        CBeWebCS m_pBeWebCS = new CBeWebCS();
+
         public void Logoff()
         {
             m_pBeWebCS.Logoff();

@@ -3,6 +3,8 @@ namespace MdbConvertAssister
     // BeWeb接続クラスを操作する為のクラス
     public partial class CBeWebCS
     {
+        BeWeb.ConnectClass m_pConnect = new BeWeb.ConnectClass();
+
         public void Logoff()
         {
             m_pConnect.Logoff();

@@ -1,5 +1,4 @@
 using CustomEdit;
-using PgmIndepend;
 
 namespace CustomEdit
 {
