@@ -3,6 +3,8 @@ namespace MdbConvertAssister
     // メール接続クラスを呼び出す為のクラス
     public partial class CMailConnectCLI
     {
+        CMailConnectCS m_pMailConnect = new CMailConnectCS();
+
         public int Connect(string lpszHostName, int nPortNumber, string lpszUserId, string lpszPassWord, ref string strErr)
         {
             int nRtn = m_pMailConnect.Connect(lpszHostName, nPortNumber, lpszUserId, lpszPassWord, ref strErr);

@@ -3,6 +3,10 @@ using System.Net.Sockets;
 using System.IO;
 using System.Text;
 using System.Runtime.InteropServices;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Security;
+using System.Threading;
 
 namespace MdbConvertAssister
 {
@@ -376,6 +380,194 @@ namespace MdbConvertAssister
                 }
             }
             return buff;
+        }
+
+        /// <summary>
+        /// POP3サーバーに接続してログインする
+        /// </summary>
+        /// <returns>ログインしたストリーム。-ERR の応答では readAll が例外を投げる</returns>
+        /// <remarks>関数　：LoginPop3</remarks>
+        /// <remarks>概　要：Connect と受信スレッドが共に使うログイン処理</remarks>
+        public NetworkStream LoginPop3(TcpClient client, string lpszHostName, int nPortNumber, string lpszUserId, string lpszPassWord)
+        {
+            client.Connect(lpszHostName, nPortNumber);
+            NetworkStream stream = client.GetStream();
+            readAll(stream);
+            write(stream, "USER " + lpszUserId + "\r\n");
+            readAll(stream);
+            write(stream, "PASS " + lpszPassWord + "\r\n");
+            readAll(stream);
+            return stream;
+        }
+
+        /// <summary>
+        /// POP3サーバーへのログイン確認
+        /// </summary>
+        /// <returns>int success = 1;  failure = 0; (strErr にエラー内容)</returns>
+        /// <remarks>関数　：Connect</remarks>
+        public int Connect(string lpszHostName, int nPortNumber, string lpszUserId, string lpszPassWord, ref string strErr)
+        {
+            int nRtn = 1;
+            TcpClient client = new TcpClient();
+            try
+            {
+                NetworkStream stream = LoginPop3(client, lpszHostName, nPortNumber, lpszUserId, lpszPassWord);
+                write(stream, "QUIT\r\n");
+                readAll(stream);
+            }
+            catch (Exception ex)
+            {
+                strErr = ex.Message;
+                nRtn = 0;
+            }
+            finally
+            {
+                client.Close();
+            }
+            return nRtn;
+        }
+
+        /// <summary>
+        /// メール受信スレッドを開始する
+        /// </summary>
+        /// <returns>int success = 1;</returns>
+        /// <remarks>関数　：StartMailThread</remarks>
+        public int StartMailThread(MailThreadData pThreadData, ref uint dwMyID)
+        {
+            Thread thread = new Thread(() => MailThread(pThreadData));
+            thread.IsBackground = true;
+            thread.Start();
+            dwMyID = (uint)thread.ManagedThreadId;
+            return 1;
+        }
+
+        /// <summary>
+        /// メール受信スレッド：全メールを受信してファイルに保存し、サーバーから削除する
+        /// </summary>
+        /// <remarks>関数　：MailThread</remarks>
+        void MailThread(MailThreadData pThreadData)
+        {
+            Encoding enc = Encoding.GetEncoding(50220);
+            TcpClient client = new TcpClient();
+            try
+            {
+                NetworkStream stream = LoginPop3(client, pThreadData.m_HostName, pThreadData.m_PortNumber, pThreadData.m_UserId, pThreadData.m_PassWord);
+                write(stream, "STAT\r\n");
+                int nCount = int.Parse(readAll(stream).Split(' ')[1]);
+                for (int i = 1; i <= nCount; i++)
+                {
+                    write(stream, "RETR " + i + "\r\n");
+                    string resp = topRead(stream, true, 1024, enc);
+                    if (!resp.StartsWith("+OK"))
+                    {
+                        throw new ApplicationException("Received Error");
+                    }
+                    // 先頭の +OK 行と最後の "." 行を取り除く
+                    int nTop = resp.IndexOf("\r\n") + 2;
+                    string mail = resp.Substring(nTop, resp.Length - nTop - 3);
+                    string strFile = Path.Combine(pThreadData.m_SaveFolder, DateTime.Now.ToString("yyyyMMddHHmmss") + "_" + Guid.NewGuid().ToString("N") + ".eml");
+                    if (outTemporaryFile(strFile, enc.GetBytes(mail)) == 0)
+                    {
+                        throw new IOException(strFile);
+                    }
+                    pThreadData.m_RecvFiles.Add(strFile);
+                    write(stream, "DELE " + i + "\r\n");
+                    readAll(stream);
+                }
+                write(stream, "QUIT\r\n");
+                readAll(stream);
+            }
+            catch (Exception ex)
+            {
+                pThreadData.m_strErr = ex.Message;
+            }
+            finally
+            {
+                client.Close();
+                pThreadData.m_bEnd = true;
+            }
+        }
+
+        /// <summary>
+        /// SMTPサーバーにメールを送信する
+        /// </summary>
+        /// <returns>int success = 1;  failure = 0;</returns>
+        /// <remarks>関数　：SendMail</remarks>
+        /// <remarks>概　要：bSMTPEnable で AUTH LOGIN、bSSLEnable で SMTPS、lpszTenpuPath があれば添付</remarks>
+        public int SendMail(CMailSetData pMailSetData, string lpszMyAddress, string lpszSendAddress, string lpszSubject, string lpszText, string lpszTenpuPath, int bSMTPEnable, int bSSLEnable)
+        {
+            string sBoundary = "----=_MdbConvertAssister_" + Guid.NewGuid().ToString("N");
+            string sTextHead = "Content-Type: text/plain; charset=ISO-2022-JP\r\nContent-Transfer-Encoding: 7bit\r\n\r\n";
+            StringBuilder sData = new StringBuilder();
+            sData.Append("From: " + lpszMyAddress + "\r\nTo: " + lpszSendAddress + "\r\n");
+            sData.Append("Subject: =?Shift_JIS?B?" + iso2022jpConvertBase64(lpszSubject) + "?=\r\nMIME-Version: 1.0\r\n");
+            if (string.IsNullOrEmpty(lpszTenpuPath))
+            {
+                sData.Append(sTextHead + lpszText + "\r\n");
+            }
+            else
+            {
+                // 添付ファイルが読めない時は送信しない
+                string sTenpu = readAttachedFile(lpszTenpuPath);
+                if (sTenpu.Length <= 0)
+                {
+                    return 0;
+                }
+                string sName = Path.GetFileName(lpszTenpuPath);
+                sData.Append("Content-Type: multipart/mixed; boundary=\"" + sBoundary + "\"\r\n\r\n");
+                sData.Append("--" + sBoundary + "\r\n" + sTextHead + lpszText + "\r\n");
+                sData.Append("--" + sBoundary + "\r\nContent-Type: application/octet-stream; name=\"" + sName + "\"\r\n");
+                sData.Append("Content-Transfer-Encoding: base64\r\nContent-Disposition: attachment; filename=\"" + sName + "\"\r\n\r\n");
+                for (int i = 0; i < sTenpu.Length; i += 76)
+                {
+                    sData.Append(sTenpu, i, Math.Min(76, sTenpu.Length - i)).Append("\r\n");
+                }
+                sData.Append("--" + sBoundary + "--\r\n");
+            }
+
+            List<string> lines = new List<string>();
+            lines.Add("EHLO " + Dns.GetHostName() + "\r\n");
+            if (bSMTPEnable != 0)
+            {
+                lines.Add("AUTH LOGIN\r\n");
+                lines.Add(byteConvertBase64(pMailSetData.m_UserId) + "\r\n");
+                lines.Add(byteConvertBase64(pMailSetData.m_PassWord) + "\r\n");
+            }
+            lines.Add("MAIL FROM:<" + lpszMyAddress + ">\r\n");
+            lines.Add("RCPT TO:<" + lpszSendAddress + ">\r\n");
+            lines.Add("DATA\r\n");
+            lines.Add(sData.Append(".\r\n").ToString());
+            lines.Add("QUIT\r\n");
+
+            int nRtn = 0;
+            TcpClient client = new TcpClient();
+            try
+            {
+                client.Connect(pMailSetData.m_HostName, pMailSetData.m_PortNumber);
+                Stream stream = client.GetStream();
+                if (bSSLEnable != 0)
+                {
+                    SslStream ssl = new SslStream(stream);
+                    ssl.AuthenticateAsClient(pMailSetData.m_HostName);
+                    stream = ssl;
+                }
+                nRtn = Response_Result(RecvData(stream));
+                for (int i = 0; i < lines.Count && nRtn != 0; i++)
+                {
+                    Send_Mail(stream, lines[i]);
+                    nRtn = Response_Result(RecvData(stream));
+                }
+                stream.Close();
+            }
+            catch (Exception)
+            {
+                nRtn = 0;
+            }
+            finally
+            {
+                client.Close();
+            }
+            return nRtn;
         }
 
     }
