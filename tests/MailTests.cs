@@ -62,7 +62,7 @@ namespace MdbConvertAssister.Tests
         int Send(string subject, string attachment, int port = 25, string password = Pass, int bSSLEnable = 0)
         {
             CMailSetData set = new CMailSetData { m_HostName = Host, m_PortNumber = port, m_UserId = User, m_PassWord = password };
-            return m_Mail.SendMail(set, Address, Address, subject, "本文です。\r\nsecond line", attachment, 1, bSSLEnable);
+            return m_Mail.SendMail(set, Address, Address, subject, "本文です。\r\n.dot line", attachment, 1, bSSLEnable);
         }
 
         [Fact]
@@ -88,7 +88,7 @@ namespace MdbConvertAssister.Tests
 
             string subject = Regex.Match(mail, @"Subject: =\?Shift_JIS\?B\?(.*)\?=").Groups[1].Value;
             Assert.Equal("件名テスト", Encoding.GetEncoding("shift_jis").GetString(Convert.FromBase64String(subject)));
-            Assert.Contains("本文です。", mail);
+            Assert.Contains("本文です。\r\n.dot line\r\n", mail);
             string encoded = Regex.Match(mail, "filename=\"data.bin\"\r\n\r\n([A-Za-z0-9+/=\r\n]*)--").Groups[1].Value;
             Assert.Equal(bytes, Convert.FromBase64String(encoded));
             Assert.Empty(Receive().m_RecvFiles);

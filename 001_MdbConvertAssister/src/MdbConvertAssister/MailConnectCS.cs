@@ -388,7 +388,7 @@ namespace MdbConvertAssister
         /// <returns>ログインしたストリーム。-ERR の応答では readAll が例外を投げる</returns>
         /// <remarks>関数　：LoginPop3</remarks>
         /// <remarks>概　要：Connect と受信スレッドが共に使うログイン処理</remarks>
-        public NetworkStream LoginPop3(TcpClient client, string lpszHostName, int nPortNumber, string lpszUserId, string lpszPassWord)
+        NetworkStream LoginPop3(TcpClient client, string lpszHostName, int nPortNumber, string lpszUserId, string lpszPassWord)
         {
             client.Connect(lpszHostName, nPortNumber);
             NetworkStream stream = client.GetStream();
@@ -464,7 +464,8 @@ namespace MdbConvertAssister
                     }
                     // 先頭の +OK 行と最後の "." 行を取り除く
                     int nTop = resp.IndexOf("\r\n") + 2;
-                    string mail = resp.Substring(nTop, resp.Length - nTop - 3);
+                    // 先頭の "." を二重にした行を元に戻す
+                    string mail = resp.Substring(nTop, resp.Length - nTop - 3).Replace("\r\n..", "\r\n.");
                     string strFile = Path.Combine(pThreadData.m_SaveFolder, DateTime.Now.ToString("yyyyMMddHHmmss") + "_" + Guid.NewGuid().ToString("N") + ".eml");
                     if (outTemporaryFile(strFile, enc.GetBytes(mail)) == 0)
                     {
@@ -536,7 +537,8 @@ namespace MdbConvertAssister
             lines.Add("MAIL FROM:<" + lpszMyAddress + ">\r\n");
             lines.Add("RCPT TO:<" + lpszSendAddress + ">\r\n");
             lines.Add("DATA\r\n");
-            lines.Add(sData.Append(".\r\n").ToString());
+            // "." で始まる行は "." を二重にして送る
+            lines.Add(sData.Replace("\r\n.", "\r\n..").Append(".\r\n").ToString());
             lines.Add("QUIT\r\n");
 
             int nRtn = 0;
