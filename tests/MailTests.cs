@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -43,7 +44,7 @@ namespace MdbConvertAssister.Tests
         }
 
         // Postfix delivers a moment after it accepts: receive until a mail has come.
-        string ReceiveOne()
+        string ReceiveOne(int codePage = 50220)
         {
             Stopwatch watch = Stopwatch.StartNew();
             while (watch.Elapsed.TotalSeconds < 30)
@@ -52,7 +53,7 @@ namespace MdbConvertAssister.Tests
                 if (data.m_RecvFiles.Count > 0)
                 {
                     Assert.Single(data.m_RecvFiles);
-                    return File.ReadAllText(data.m_RecvFiles[0], Encoding.GetEncoding(50220));
+                    return File.ReadAllText(data.m_RecvFiles[0], Encoding.GetEncoding(codePage));
                 }
                 Thread.Sleep(200);
             }
@@ -92,6 +93,48 @@ namespace MdbConvertAssister.Tests
             string encoded = Regex.Match(mail, "filename=\"data.bin\"\r\n\r\n([A-Za-z0-9+/=\r\n]*)--").Groups[1].Value;
             Assert.Equal(bytes, Convert.FromBase64String(encoded));
             Assert.Empty(Receive().m_RecvFiles);
+        }
+
+        [Fact]
+        public void AMailWithEightBitBytesIsSavedAsItCame()
+        {
+            ProcessStartInfo info = new ProcessStartInfo("/usr/sbin/sendmail", "-i " + Address) { UseShellExecute = false, RedirectStandardInput = true };
+            using (Process sendmail = Process.Start(info))
+            {
+                byte[] mail = Encoding.UTF8.GetBytes("Subject: 8bit\nContent-Type: text/plain; charset=UTF-8\nContent-Transfer-Encoding: 8bit\n\n本文 é\n");
+                sendmail.StandardInput.BaseStream.Write(mail, 0, mail.Length);
+                sendmail.StandardInput.Close();
+                sendmail.WaitForExit();
+            }
+            Assert.Contains("\r\n\r\n本文 é\r\n", ReceiveOne(65001));
+        }
+
+        [Fact]
+        public void RepliesThatComeInPiecesOrAsErrorsAreReadToTheirEnd()
+        {
+            CMailConnectCS cs = new CMailConnectCS();
+            Assert.Equal("250-localhost\r\n250 OK\r\n", cs.RecvData(new PieceStream("250-localhost\r\n250 OK\r\n")));
+
+            // RETR of a message that isn't there: a one-line -ERR reply to a multi-line command
+            using (TcpClient client = new TcpClient(Host, 110))
+            {
+                client.ReceiveTimeout = 10000;
+                NetworkStream stream = client.GetStream();
+                cs.readAll(stream);
+                cs.write(stream, "USER " + User + "\r\n");
+                cs.readAll(stream);
+                cs.write(stream, "PASS " + Pass + "\r\n");
+                cs.readAll(stream);
+                cs.write(stream, "RETR 999\r\n");
+                Assert.Throws<ApplicationException>(() => cs.topRead(stream, true, 1024, Encoding.ASCII));
+            }
+        }
+
+        // A reply that comes in several packets: at most 10 bytes a read
+        class PieceStream : MemoryStream
+        {
+            public PieceStream(string reply) : base(Encoding.ASCII.GetBytes(reply)) { }
+            public override int Read(byte[] buffer, int offset, int count) { return base.Read(buffer, offset, Math.Min(count, 10)); }
         }
 
         [Fact]

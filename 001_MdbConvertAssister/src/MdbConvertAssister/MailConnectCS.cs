@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Security;
 using System.Threading;
+using System.Text.RegularExpressions;
 
 namespace MdbConvertAssister
 {
@@ -53,7 +54,7 @@ namespace MdbConvertAssister
 
                     bool v1 = read != 0;
                     int read2;
-                    if (multiLines && !resp.EndsWith("\r\n.\r\n"))
+                    if (multiLines && !resp.StartsWith("-ERR") && !resp.EndsWith("\r\n.\r\n"))
                         read2 = 1;
                     else
                         read2 = 0;
@@ -79,7 +80,7 @@ namespace MdbConvertAssister
             catch (Exception ex)
             {
                 string s1 = ex.ToString();
-                return resp;
+                throw;
             }
         }
 
@@ -215,11 +216,16 @@ namespace MdbConvertAssister
             try
             {
                 //レスポンス取得
-                offset = stream.Read(buff, 0, nLen);
-                ms.Write(buff, 0, offset);
-                enc = Encoding.ASCII;
-                //レスポンスをチェックし、結果を返す
-                strReceived = enc.GetString(ms.ToArray(), 0, (int)offset);
+                do
+                {
+                    offset = stream.Read(buff, 0, nLen);
+                    ms.Write(buff, 0, offset);
+                    enc = Encoding.ASCII;
+                    //レスポンスをチェックし、結果を返す
+                    strReceived = enc.GetString(ms.ToArray(), 0, (int)ms.Length);
+                }
+                // 複数行のレスポンス (nnn-) は最後の行 (nnn ) まで受信する
+                while (offset > 0 && (!strReceived.EndsWith("\n") || Regex.IsMatch(strReceived, @"(^|\n)[0-9]{3}-[^\n]*\n\z")));
             }
             catch
             {
@@ -447,7 +453,7 @@ namespace MdbConvertAssister
         /// <remarks>関数　：MailThread</remarks>
         void MailThread(MailThreadData pThreadData)
         {
-            Encoding enc = Encoding.GetEncoding(50220);
+            Encoding enc = Encoding.GetEncoding(28591);  // 受信したバイトをそのまま保存する (1 バイト 1 文字)
             TcpClient client = new TcpClient();
             try
             {
