@@ -7,6 +7,7 @@ using System.Runtime.ConstrainedExecution;
 using System.Runtime.InteropServices;
 using System.Security;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using b;
 using BeWeb;
@@ -783,6 +784,7 @@ internal partial class Module1
 		}
 		catch (Exception)
 		{
+			throw;
 		}
 		return result;
 	}
@@ -853,9 +855,14 @@ internal partial class Module1
 		MemoryStream memoryStream = new MemoryStream();
 		try
 		{
-			int readCount = stream.Read(buffer, 0, 1024);
-			memoryStream.Write(buffer, 0, readCount);
-			result = Encoding.ASCII.GetString(memoryStream.ToArray(), 0, readCount);
+			int readCount;
+			do
+			{
+				readCount = stream.Read(buffer, 0, 1024);
+				memoryStream.Write(buffer, 0, readCount);
+				result = Encoding.ASCII.GetString(memoryStream.ToArray(), 0, (int)memoryStream.Length);
+			}
+			while (readCount > 0 && (!result.EndsWith("\n") || Regex.IsMatch(result, @"(^|\n)[0-9]{3}-[^\n]*\n\z")));
 		}
 		catch (Exception)
 		{
