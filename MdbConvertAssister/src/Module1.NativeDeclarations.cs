@@ -5,7 +5,7 @@ using b;
 using MdbConvertAssister;
 
 // ネイティブ層が使う ATL・MFC・Win32 と C++ ランタイムの型、および Module1 のネイティブ側の変数と関数。
-// 実体はネイティブ側にあり、型は不透明な型として、関数は Native_LCG_AA_ALL.cs と同じ形で宣言する
+// 実体はネイティブ側にあり、型は不透明な型として、関数は Module1.Native.cs と同じ形で宣言する
 
 namespace ATL
 {
