@@ -9,7 +9,7 @@ using System.Security;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
-using b;
+using CrtImplementationDetails;
 using BeWeb;
 using MdbConvertAssister;
 
@@ -55,82 +55,82 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
-	public unsafe static extern bool IsStringEmpty(ATL.ah* rhs);
+	public unsafe static extern bool IsStringEmpty(ATL.CSimpleStringT* rhs);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?operator_@CString@@QAEPADH@Z", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern sbyte* GetStringBuffer(ATL.ah* returnValue);
+	public unsafe static extern sbyte* GetStringBuffer(ATL.CSimpleStringT* returnValue);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?GetLength@CString@@QBEHXZ", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern int GetStringLength(ATL.ah* returnValue);
+	public unsafe static extern int GetStringLength(ATL.CSimpleStringT* returnValue);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?Mid@CString@@QBE?AV1@HH@Z", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern ATL.aa* ConstructString(ATL.aa* returnValue);
+	public unsafe static extern ATL.CString* ConstructString(ATL.CString* returnValue);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?Left@CString@@QBE?AV1@H@Z", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern ATL.aa* ConstructString(ATL.aa* returnValue, ATL.aa* __that);
+	public unsafe static extern ATL.CString* ConstructString(ATL.CString* returnValue, ATL.CString* __that);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?Format@CString@@QAAXPBDZZ", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern ATL.aa* ConstructString(ATL.aa* returnValue, sbyte* lpszFormat);
+	public unsafe static extern ATL.CString* ConstructString(ATL.CString* returnValue, sbyte* lpszFormat);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?ReleaseBuffer@CString@@QAEXH@Z", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern void DestroyString(ATL.aa* __that);
+	public unsafe static extern void DestroyString(ATL.CString* __that);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?Right@CString@@QBE?AV1@H@Z", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern ATL.aa* AssignString(ATL.aa* returnValue, ATL.aa* __that);
+	public unsafe static extern ATL.CString* AssignString(ATL.CString* returnValue, ATL.CString* __that);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?Format@CString@@QAAXPADZZ", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern ATL.aa* AssignString(ATL.aa* returnValue, sbyte* lpszFormat);
+	public unsafe static extern ATL.CString* AssignString(ATL.CString* returnValue, sbyte* lpszFormat);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?Format@CString@@QAAXPB_WZZ", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern ATL.aa* AssignString(ATL.aa* returnValue, ushort* lpszFormat);
+	public unsafe static extern ATL.CString* AssignString(ATL.CString* returnValue, ushort* lpszFormat);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?GetBuffer@CString@@QAEPADH@Z", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern ATL.aa* SubString(ATL.aa* returnValue, ATL.aa* __that, int nMinBufferLength, int count);
+	public unsafe static extern ATL.CString* SubString(ATL.CString* returnValue, ATL.CString* __that, int nMinBufferLength, int count);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?GetString@CStringT@ATL@@QBEPBDXZ", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern ATL.ai* ConstructNativeString(ATL.ai* returnValue);
+	public unsafe static extern ATL.CStringT* ConstructNativeString(ATL.CStringT* returnValue);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?PrepareWrite2@CStringT@ATL@@QAEXH@Z", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern void DestroyNativeString(ATL.ai* __that);
+	public unsafe static extern void DestroyNativeString(ATL.CStringT* __that);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?Nuke@CStringT@ATL@@SAXPAD@Z", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern ATL.ai* AssignNativeString(ATL.ai* __that, ATL.ai* pStringData);
+	public unsafe static extern ATL.CStringT* AssignNativeString(ATL.CStringT* __that, ATL.CStringT* pStringData);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "??0CString@@QAE@XZ", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern ATL.ah* ConstructSimpleString(ATL.ah* returnValue, ATL.IAtlStringMgr* pStringMgr);
+	public unsafe static extern ATL.CSimpleStringT* ConstructSimpleString(ATL.CSimpleStringT* returnValue, ATL.IAtlStringMgr* pStringMgr);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "??4CString@@QAEAAV0@ABV0@@Z", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern void DestroySimpleString(ATL.ah* returnValue);
+	public unsafe static extern void DestroySimpleString(ATL.CSimpleStringT* returnValue);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "??0CString@@QAE@PBDABVCStringT@DE@ATL@@@Z", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -140,22 +140,22 @@ internal partial class Module1
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "??0CString@@QAE@PBDHABVCStringT@DE@ATL@@@Z", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern void ConcatenateText(ATL.ah* returnValue, sbyte* lpsz, int nLength, sbyte* pchTrue, int ipch);
+	public unsafe static extern void ConcatenateText(ATL.CSimpleStringT* returnValue, sbyte* lpsz, int nLength, sbyte* pchTrue, int ipch);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "??0CString@@QAE@ABV0@@Z", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern ATL.aa* ConstructString(ATL.aa* returnValue, ATL.IAtlStringMgr* pStringMgr);
+	public unsafe static extern ATL.CString* ConstructString(ATL.CString* returnValue, ATL.IAtlStringMgr* pStringMgr);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?GetStringManager@CString@@CAPAVIAtlStringMgr@ATL@@XZ", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern ATL.IAtlStringMgr* GetStringManager(ATL.aa* __that);
+	public unsafe static extern ATL.IAtlStringMgr* GetStringManager(ATL.CString* __that);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?Tokenize_s@CString@@QABE?AV1@PBDHABH@Z", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern ATL.aa* ConstructStringFromChars(ATL.aa* returnValue, sbyte* lpszTokens, int nStart);
+	public unsafe static extern ATL.CString* ConstructStringFromChars(ATL.CString* returnValue, sbyte* lpszTokens, int nStart);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "LocalFree", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -305,7 +305,7 @@ internal partial class Module1
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?LoadFile@CAstDataKeyIO@@UAE?AVCString@@K@Z", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern ATL.aa* LoadKeyData(CAstDataKeyIO* __that, ATL.aa* returnValue, uint position);
+	public unsafe static extern ATL.CString* LoadKeyData(CAstDataKeyIO* __that, ATL.CString* returnValue, uint position);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?ReportError@CException@@UAEHIPAD@Z", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -323,7 +323,7 @@ internal partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern ATL.aa* GetAccessorText(CDb2Accessor* __that, ATL.aa* __return);
+	public unsafe static extern ATL.CString* GetAccessorText(CDb2Accessor* __that, ATL.CString* __return);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?AfxThrowMemoryException@@YAXXZ", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -378,12 +378,12 @@ internal partial class Module1
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?Mid@CString@@QBE?AV1@H@Z", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern int FindInString(ATL.aa* __that, sbyte* lpszSub, int nLen);
+	public unsafe static extern int FindInString(ATL.CString* __that, sbyte* lpszSub, int nLen);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?DecodeBase32String@CString@@AAEIPAD@Z", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern ATL.aa* FindSearchEX_ER(ATL.aa* returnValue, ATL.aa* __that, sbyte separator, int start, int* position);
+	public unsafe static extern ATL.CString* FindSearchEX_ER(ATL.CString* returnValue, ATL.CString* __that, sbyte separator, int start, int* position);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetLocalTime", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -398,12 +398,12 @@ internal partial class Module1
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SBspIDToCString@@YA?AVCString@@PBUSBspID@@@Z", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern ATL.aa* SBspIDToCString(ATL.aa* returnValue, SBspID* Id);
+	public unsafe static extern ATL.CString* SBspIDToCString(ATL.CString* returnValue, SBspID* Id);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?Matching@CString@@QBEHPBD@Z", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern int CompareText(ATL.aa* __that, sbyte* pwszString);
+	public unsafe static extern int CompareText(ATL.CString* __that, sbyte* pwszString);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SetSize@?$CTypedPtrArrayBase@VCPtrArray@@@@QAEXHH@Z", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -418,7 +418,7 @@ internal partial class Module1
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?WriteString@CArchive@@QAEXPBD@Z", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern void WriteArchiveString(CArchive* __that, ATL.aa* lpsz, long length);
+	public unsafe static extern void WriteArchiveString(CArchive* __that, ATL.CString* lpsz, long length);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?Copy@CObArray@@QAEXABV1@@Z", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -453,22 +453,22 @@ internal partial class Module1
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?Delete@CString@@QAEHHH@Z", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern ATL.aa* AppendString(ATL.aa* returnValue, sbyte* pAddStr);
+	public unsafe static extern ATL.CString* AppendString(ATL.CString* returnValue, sbyte* pAddStr);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "??6?AVCString@@QBE?BVSBspVersion@@XZ", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern ATL.aa* GetMailVersionText(CMailSetData* __that, ATL.aa* returnValue);
+	public unsafe static extern ATL.CString* GetMailVersionText(CMailSetData* __that, ATL.CString* returnValue);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "??6?AVCString@@QBE?BVSBspID@@XZ", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern ATL.aa* GetMailIdText(CMailSetData* __that, ATL.aa* returnValue);
+	public unsafe static extern ATL.CString* GetMailIdText(CMailSetData* __that, ATL.CString* returnValue);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "??6?AVCString@@QBE?BVSBspPID@@XZ", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern ATL.aa* GetMailPidText(CMailSetData* __that, ATL.aa* returnValue);
+	public unsafe static extern ATL.CString* GetMailPidText(CMailSetData* __that, ATL.CString* returnValue);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "??B?$CTypedPtrArray@VCObArray@@VCMailData@@@@QBEPAVCObArray@@XZ", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -478,7 +478,7 @@ internal partial class Module1
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?GetValue@CObjArray@@UAEXJAAPAX@Z", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern void SetStringArrayAt(CStringArray* __that, long nIndex, ATL.aa* newElement);
+	public unsafe static extern void SetStringArrayAt(CStringArray* __that, long nIndex, ATL.CString* newElement);
 
 	[DllImport("None", CallingConvention = CallingConvention.Cdecl, EntryPoint = "_mkdir", SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -487,7 +487,7 @@ internal partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern ATL.aa* CloneString(ATL.aa* __that);
+	public unsafe static extern ATL.CString* CloneString(ATL.CString* __that);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
@@ -601,7 +601,7 @@ internal partial class Module1
 
 	internal unsafe static void RegisterExitHandler()
 	{
-		_atexit_m(&km);
+		_atexit_m(&ExitHandler);
 	}
 
 	internal unsafe static void DisposeLink(CAssCLinkCS* self)
@@ -622,7 +622,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static void FreeRootHandle(aj* self)
+	internal unsafe static void FreeRootHandle(RootHandle* self)
 	{
 		IntPtr handlePointer = default(IntPtr);
 		handlePointer = (IntPtr)(*(long*)self);
@@ -640,7 +640,7 @@ internal partial class Module1
 		{
 			if (link != null)
 			{
-				result = kt(link);
+				result = ConstructLink(link);
 			}
 			else
 			{
@@ -671,7 +671,7 @@ internal partial class Module1
 
 	internal unsafe static void OpenLinkWrapper(CAssCLinkCSRap* self, sbyte* db_path)
 	{
-		kv((CAssCLinkCS*)(*(long*)self), db_path);
+		OpenLink((CAssCLinkCS*)(*(long*)self), db_path);
 	}
 
 	internal unsafe static void ResetLinkWrapperTable(CAssCLinkCSRap* self)
@@ -681,13 +681,13 @@ internal partial class Module1
 
 	internal unsafe static CCliSQLiteSupport2013* ConstructSqliteSupport(CCliSQLiteSupport2013* self)
 	{
-		ConstructString((ATL.aa*)self);
+		ConstructString((ATL.CString*)self);
 		return self;
 	}
 
 	internal unsafe static void DestroySqliteSupport(CCliSQLiteSupport2013* self)
 	{
-		DestroyString((ATL.aa*)self);
+		DestroyString((ATL.CString*)self);
 	}
 
 	internal unsafe static CMailConnectCLI* ConstructMailConnect(CMailConnectCLI* self)
@@ -728,19 +728,19 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static int Connect(CMailConnectCLI* self, sbyte* lpszHostName, int nPortNumber, sbyte* lpszUserId, sbyte* lpszPassWord, ATL.aa* pstrErr)
+	internal unsafe static int Connect(CMailConnectCLI* self, sbyte* lpszHostName, int nPortNumber, sbyte* lpszUserId, sbyte* lpszPassWord, ATL.CString* pstrErr)
 	{
-		return na((CMailConnectCS*)(*(long*)self), lpszHostName, nPortNumber, lpszUserId, lpszPassWord, pstrErr);
+		return ConnectCore((CMailConnectCS*)(*(long*)self), lpszHostName, nPortNumber, lpszUserId, lpszPassWord, pstrErr);
 	}
 
-	internal unsafe static int ReceiveMail(CMailConnectCLI* self, MailThreadData* pThreadData, uint* pdwMyID)
+	internal unsafe static int StartMailThread(CMailConnectCLI* self, MailThreadData* pThreadData, uint* pdwMyID)
 	{
-		return nb((CMailConnectCS*)(*(long*)self), pThreadData, pdwMyID);
+		return StartMailThreadCore((CMailConnectCS*)(*(long*)self), pThreadData, pdwMyID);
 	}
 
 	internal unsafe static int SendMail(CMailConnectCLI* self, CMailSetData* pMailSetData, sbyte* lpszMyAddress, sbyte* lpszSendAddress, sbyte* lpszSubject, sbyte* lpszText, sbyte* lpszTenpuPath, int bSMTPEnable, int bSSLEnable)
 	{
-		return nc((CMailConnectCS*)(*(long*)self), pMailSetData, lpszMyAddress, lpszSendAddress, lpszSubject, lpszText, lpszTenpuPath, bSMTPEnable, bSSLEnable);
+		return SendMailCore((CMailConnectCS*)(*(long*)self), pMailSetData, lpszMyAddress, lpszSendAddress, lpszSubject, lpszText, lpszTenpuPath, bSMTPEnable, bSSLEnable);
 	}
 
 	internal unsafe static CMailConnectCS* InitializeMailConnectCore(CMailConnectCS* self)
@@ -979,7 +979,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsInitializationNeeded()
 	{
-		return (ns() && !jk) || (nt() && !jn && (int)__native_startup_state == 0);
+		return (HasPerProcess() && !initializedPerProcess) || (HasNative() && !initializedNative && (int)__native_startup_state == 0);
 	}
 
 	internal static void ResetInitialized()
@@ -1019,14 +1019,14 @@ internal partial class Module1
 
 	internal unsafe static void InitializeDefaultAppDomain(LanguageSupport* self)
 	{
-		SetGcRootTarget((bf*)self, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-		nv();
+		SetGcRootTarget((GcRoot*)self, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+		InitializeDefaultDomain();
 	}
 
 	[DebuggerStepThrough]
 	internal unsafe static void InitializeUninitializer(LanguageSupport* self)
 	{
-		SetGcRootTarget((bf*)self, "The C++ module failed to load during registration for the unload events.\n");
+		SetGcRootTarget((GcRoot*)self, "The C++ module failed to load during registration for the unload events.\n");
 		RegisterModuleUninitializer(DomainUnload);
 	}
 
@@ -1038,14 +1038,14 @@ internal partial class Module1
 	internal unsafe static int ExitCallback(void* cookie)
 	{
 		_exit_callback();
-		jk = false;
-		if (jr)
+		initializedPerProcess = false;
+		if (ranNativeStartup)
 		{
 			_cexit();
 			__native_startup_state = (__enative_startup_state)0;
-			jr = false;
+			ranNativeStartup = false;
 		}
-		jn = false;
+		initializedNative = false;
 		return 0;
 	}
 
@@ -1055,11 +1055,11 @@ internal partial class Module1
 	{
 		if (initialized != 0 && Interlocked.Exchange(ref uninitialized, 1) == 0)
 		{
-			bool lastDomain = Interlocked.Decrement(ref jo) == 0;
+			bool lastDomain = Interlocked.Decrement(ref appDomainCount) == 0;
 			_app_exit_callback();
 			if (lastDomain)
 			{
-				om();
+				UninitializeDefaultDomain();
 			}
 		}
 	}
@@ -1070,11 +1070,11 @@ internal partial class Module1
 	{
 		try
 		{
-			bool lastDomain = Interlocked.Decrement(ref jo) == 0;
+			bool lastDomain = Interlocked.Decrement(ref appDomainCount) == 0;
 			OnAppExit();
 			if (lastDomain)
 			{
-				om();
+				UninitializeDefaultDomain();
 			}
 		}
 		catch (Exception ex)
@@ -1095,17 +1095,17 @@ internal partial class Module1
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
-			SetGcRootTarget((bf*)self, "The C++ module failed to load.\n");
+			SetGcRootTarget((GcRoot*)self, "The C++ module failed to load.\n");
 			RuntimeHelpers.PrepareConstrainedRegions();
 			try
 			{
 			}
 			finally
 			{
-				Interlocked.Increment(ref jo);
+				Interlocked.Increment(ref appDomainCount);
 				incremented = true;
 			}
-			oj(self);
+			InitializeCore(self);
 			return;
 		}
 		catch (Exception ex)
@@ -1114,7 +1114,7 @@ internal partial class Module1
 			{
 				Cleanup(self, ex);
 			}
-			ThrowModuleLoadException(GetGcRootTarget((bf*)self), ex);
+			ThrowModuleLoadException(GetGcRootTarget((GcRoot*)self), ex);
 			return;
 		}
 		catch
@@ -1123,24 +1123,24 @@ internal partial class Module1
 			{
 				Cleanup(self, null);
 			}
-			ThrowModuleLoadException(GetGcRootTarget((bf*)self), null);
+			ThrowModuleLoadException(GetGcRootTarget((GcRoot*)self), null);
 			return;
 		}
 	}
 
 	internal unsafe static LanguageSupport* ConstructLanguageSupport(LanguageSupport* self)
 	{
-		ConstructGcRoot((bf*)self);
+		ConstructGcRoot((GcRoot*)self);
 		return self;
 	}
 
 	internal unsafe static void DestroyLanguageSupport(LanguageSupport* self)
 	{
-		FreeGcRoot((bf*)self);
+		FreeGcRoot((GcRoot*)self);
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static bf* ConstructGcRoot(bf* self)
+	internal unsafe static GcRoot* ConstructGcRoot(GcRoot* self)
 	{
 		IntPtr handlePointer = (IntPtr)GCHandle.Alloc(null);
 		*(long*)self = (long)handlePointer;
@@ -1148,7 +1148,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static void FreeGcRoot(bf* self)
+	internal unsafe static void FreeGcRoot(GcRoot* self)
 	{
 		IntPtr handlePointer = default(IntPtr);
 		handlePointer = (IntPtr)(*(long*)self);
@@ -1158,7 +1158,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static bf* SetGcRootTarget(bf* self, string value)
+	internal unsafe static GcRoot* SetGcRootTarget(GcRoot* self, string value)
 	{
 		IntPtr handlePointer = default(IntPtr);
 		handlePointer = (IntPtr)(*(long*)self);
@@ -1167,7 +1167,7 @@ internal partial class Module1
 		return self;
 	}
 
-	internal unsafe static string GetGcRootTarget(bf* self)
+	internal unsafe static string GetGcRootTarget(GcRoot* self)
 	{
 		IntPtr handlePointer = default(IntPtr);
 		handlePointer = (IntPtr)(*(long*)self);
@@ -1189,7 +1189,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsLockInitialized()
 	{
-		return pb() != null;
+		return GetLockObject() != null;
 	}
 
 	[DebuggerStepThrough]
@@ -1199,7 +1199,7 @@ internal partial class Module1
 		{
 			object value = new object();
 			lockHandle = null;
-			pa(value);
+			AllocateLock(value);
 			lockReferenceCount = 0;
 		}
 		lockReferenceCount++;
@@ -1212,7 +1212,7 @@ internal partial class Module1
 		bool result = false;
 		if (IsLockInitialized())
 		{
-			Monitor.Enter(pb());
+			Monitor.Enter(GetLockObject());
 			result = true;
 		}
 		return result;
@@ -1225,7 +1225,7 @@ internal partial class Module1
 		bool result = false;
 		if (IsLockInitialized())
 		{
-			Monitor.Exit(pb());
+			Monitor.Exit(GetLockObject());
 			result = true;
 		}
 		return result;
@@ -1245,7 +1245,7 @@ internal partial class Module1
 		lockReferenceCount--;
 		if (lockReferenceCount == 0)
 		{
-			pc();
+			FreeLock();
 		}
 	}
 
@@ -1257,9 +1257,9 @@ internal partial class Module1
 		if (InitializeLock() == expected)
 		{
 			IntPtr intPtr = Marshal.AllocHGlobal(256);
-			kb = (delegate*<void>*)_encode_pointer(intPtr.ToPointer());
-			kc = kb;
-			ka = 32uL;
+			__onexitbegin_m = (delegate*<void>*)_encode_pointer(intPtr.ToPointer());
+			__onexitend_m = __onexitbegin_m;
+			__exit_list_size_m = 32uL;
 			result = 1;
 		}
 		return result;

@@ -1,7 +1,7 @@
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Security;
-using b;
+using CrtImplementationDetails;
 using MdbConvertAssister;
 
 // ネイティブ層が使う ATL・MFC・Win32 と C++ ランタイムの型、および Module1 のネイティブ側の変数と関数。
@@ -10,25 +10,25 @@ using MdbConvertAssister;
 namespace ATL
 {
 	[StructLayout(LayoutKind.Sequential, Size = 4)]
-	internal struct aa { }
+	internal struct CString { }
 
 	[StructLayout(LayoutKind.Sequential, Size = 4)]
-	internal struct ah { }
+	internal struct CSimpleStringT { }
 
 	[StructLayout(LayoutKind.Sequential, Size = 4)]
-	internal struct ai { }
+	internal struct CStringT { }
 
 	[StructLayout(LayoutKind.Sequential, Size = 4)]
 	internal struct IAtlStringMgr { }
 }
 
-namespace b
+namespace CrtImplementationDetails
 {
 	[StructLayout(LayoutKind.Sequential, Size = 8)]
-	internal struct aj { }
+	internal struct RootHandle { }
 
 	[StructLayout(LayoutKind.Sequential, Size = 8)]
-	internal struct bf { }
+	internal struct GcRoot { }
 
 	[StructLayout(LayoutKind.Sequential, Size = 8)]
 	internal struct LanguageSupport { }
@@ -102,25 +102,25 @@ internal enum __enative_startup_state { }
 internal partial class Module1
 {
 	[FixedAddressValueType]
-	internal static int jo;
+	internal static int appDomainCount;
 
 	[FixedAddressValueType]
-	internal static bool jk;
+	internal static bool initializedPerProcess;
 
 	[FixedAddressValueType]
-	internal static bool jn;
+	internal static bool initializedNative;
 
 	[FixedAddressValueType]
-	internal static bool jr;
+	internal static bool ranNativeStartup;
 
 	[FixedAddressValueType]
-	internal static ulong ka;
+	internal static ulong __exit_list_size_m;
 
 	[FixedAddressValueType]
-	internal unsafe static delegate*<void>* kb;
+	internal unsafe static delegate*<void>* __onexitbegin_m;
 
 	[FixedAddressValueType]
-	internal unsafe static delegate*<void>* kc;
+	internal unsafe static delegate*<void>* __onexitend_m;
 
 	[FixedAddressValueType]
 	internal static uint __native_dllmain_reason;
@@ -133,69 +133,69 @@ internal partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern CAssCLinkCS* kt(CAssCLinkCS* __that);
+	public unsafe static extern CAssCLinkCS* ConstructLink(CAssCLinkCS* __that);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern void kv(CAssCLinkCS* __that, sbyte* db_path);
+	public unsafe static extern void OpenLink(CAssCLinkCS* __that, sbyte* db_path);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern int na(CMailConnectCS* __that, sbyte* lpszHostName, int nPortNumber, sbyte* lpszUserId, sbyte* lpszPassWord, ATL.aa* pstrErr);
+	public unsafe static extern int ConnectCore(CMailConnectCS* __that, sbyte* lpszHostName, int nPortNumber, sbyte* lpszUserId, sbyte* lpszPassWord, ATL.CString* pstrErr);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern int nb(CMailConnectCS* __that, MailThreadData* pThreadData, uint* pdwMyID);
+	public unsafe static extern int StartMailThreadCore(CMailConnectCS* __that, MailThreadData* pThreadData, uint* pdwMyID);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern int nc(CMailConnectCS* __that, CMailSetData* pMailSetData, sbyte* lpszMyAddress, sbyte* lpszSendAddress, sbyte* lpszSubject, sbyte* lpszText, sbyte* lpszTenpuPath, int bSMTPEnable, int bSSLEnable);
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	[SuppressUnmanagedCodeSecurity]
-	[return: MarshalAs(UnmanagedType.U1)]
-	public static extern bool ns();
+	public unsafe static extern int SendMailCore(CMailConnectCS* __that, CMailSetData* pMailSetData, sbyte* lpszMyAddress, sbyte* lpszSendAddress, sbyte* lpszSubject, sbyte* lpszText, sbyte* lpszTenpuPath, int bSMTPEnable, int bSSLEnable);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
-	public static extern bool nt();
+	public static extern bool HasPerProcess();
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern void nv();
+	[return: MarshalAs(UnmanagedType.U1)]
+	public static extern bool HasNative();
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern void om();
+	public unsafe static extern void InitializeDefaultDomain();
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern void oj(LanguageSupport* __that);
+	public unsafe static extern void UninitializeDefaultDomain();
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern void pa(object value);
+	public unsafe static extern void InitializeCore(LanguageSupport* __that);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern object pb();
+	public unsafe static extern void AllocateLock(object value);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern void pc();
+	public unsafe static extern object GetLockObject();
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern void pc(Interop.Native.Handle* t, Interop.Native.Handle* @as);
+	public unsafe static extern void FreeLock();
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern void pd(Interop.Native.Handle* t);
+	public unsafe static extern void AssignHandle(Interop.Native.Handle* self, Interop.Native.Handle* source);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern void km();
+	public unsafe static extern void ReleaseHandle(Interop.Native.Handle* self);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe static extern void ExitHandler();
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]

@@ -3,14 +3,14 @@ namespace Interop.Native
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 4)]
     internal struct Handle
     {
-        public static unsafe void AssignFrom(Handle* t, Handle* @as)
+        public static unsafe void AssignFrom(Handle* self, Handle* source)
         {
-            Module1.pc(t, @as);
+            Module1.AssignHandle(self, source);
         }
 
-        public static unsafe void Release(Handle* t)
+        public static unsafe void Release(Handle* self)
         {
-            Module1.pd(t);
+            Module1.ReleaseHandle(self);
         }
     }
 }
