@@ -606,27 +606,21 @@ internal partial class Module1
 
 	internal unsafe static void DisposeLink(CAssCLinkCS* self)
 	{
-		IntPtr handlePointer = default(IntPtr);
-		handlePointer = (IntPtr)(*(long*)self);
-		GCHandle handle = (GCHandle)handlePointer;
+		GCHandle handle = (GCHandle)(IntPtr)(*(long*)self);
 		handle.Free();
 		*(long*)self = 0L;
 	}
 
 	internal unsafe static void ResetLinkTable(CAssCLinkCS* self)
 	{
-		IntPtr handlePointer = default(IntPtr);
-		handlePointer = (IntPtr)(*(long*)self);
-		GCHandle handle = (GCHandle)handlePointer;
+		GCHandle handle = (GCHandle)(IntPtr)(*(long*)self);
 		((accessBrein2)handle.Target).TableReset();
 	}
 
 	[DebuggerStepThrough]
 	internal unsafe static void FreeRootHandle(RootHandle* self)
 	{
-		IntPtr handlePointer = default(IntPtr);
-		handlePointer = (IntPtr)(*(long*)self);
-		GCHandle handle = (GCHandle)handlePointer;
+		GCHandle handle = (GCHandle)(IntPtr)(*(long*)self);
 		handle.Free();
 		*(long*)self = 0L;
 	}
@@ -972,14 +966,14 @@ internal partial class Module1
 
 	internal unsafe static int DoNothing(void* cookie)
 	{
-		GC.KeepAlive((object)2147483647);
+		GC.KeepAlive(int.MaxValue);
 		return 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsInitializationNeeded()
 	{
-		return (HasPerProcess() && !initializedPerProcess) || (HasNative() && !initializedNative && (int)__native_startup_state == 0);
+		return (HasPerProcess() && !initializedPerProcess) || (HasNative() && !initializedNative && __native_startup_state == 0);
 	}
 
 	internal static void ResetInitialized()
@@ -1150,9 +1144,7 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static void FreeGcRoot(GcRoot* self)
 	{
-		IntPtr handlePointer = default(IntPtr);
-		handlePointer = (IntPtr)(*(long*)self);
-		GCHandle handle = (GCHandle)handlePointer;
+		GCHandle handle = (GCHandle)(IntPtr)(*(long*)self);
 		handle.Free();
 		*(long*)self = 0L;
 	}
@@ -1160,18 +1152,14 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static GcRoot* SetGcRootTarget(GcRoot* self, string value)
 	{
-		IntPtr handlePointer = default(IntPtr);
-		handlePointer = (IntPtr)(*(long*)self);
-		GCHandle handle = (GCHandle)handlePointer;
+		GCHandle handle = (GCHandle)(IntPtr)(*(long*)self);
 		handle.Target = value;
 		return self;
 	}
 
 	internal unsafe static string GetGcRootTarget(GcRoot* self)
 	{
-		IntPtr handlePointer = default(IntPtr);
-		handlePointer = (IntPtr)(*(long*)self);
-		GCHandle handle = (GCHandle)handlePointer;
+		GCHandle handle = (GCHandle)(IntPtr)(*(long*)self);
 		return (string)handle.Target;
 	}
 
@@ -1252,9 +1240,8 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static int _initatexit_m()
 	{
-		bool expected = true;
 		int result = 0;
-		if (InitializeLock() == expected)
+		if (InitializeLock())
 		{
 			IntPtr intPtr = Marshal.AllocHGlobal(256);
 			__onexitbegin_m = (delegate*<void>*)_encode_pointer(intPtr.ToPointer());
@@ -1268,8 +1255,7 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static int _initatexit_app_domain()
 	{
-		bool expected = true;
-		if (InitializeLock() == expected)
+		if (InitializeLock())
 		{
 			IntPtr intPtr = Marshal.AllocHGlobal(256);
 			__onexitbegin_app_domain = (delegate*<void>*)_encode_pointer(intPtr.ToPointer());
@@ -1288,12 +1274,9 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static delegate*<void*> ResolveMethodPointer(delegate*<void*> methodToken)
 	{
-		ModuleHandle moduleHandle = default(ModuleHandle);
-		moduleHandle = GetThisModuleHandle();
-		RuntimeMethodHandle runtimeMethodHandle = default(RuntimeMethodHandle);
-		runtimeMethodHandle = moduleHandle.ResolveMethodHandle((int)(nint)methodToken);
-		IntPtr functionPointer = default(IntPtr);
-		functionPointer = runtimeMethodHandle.GetFunctionPointer();
+		ModuleHandle moduleHandle = GetThisModuleHandle();
+		RuntimeMethodHandle runtimeMethodHandle = moduleHandle.ResolveMethodHandle((int)(nint)methodToken);
+		IntPtr functionPointer = runtimeMethodHandle.GetFunctionPointer();
 		return (delegate*<void*>)functionPointer.ToPointer();
 	}
 }
