@@ -77,9 +77,8 @@ namespace MdbConvertAssister
                 }
                 return resp;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string s1 = ex.ToString();
                 throw;
             }
         }
@@ -113,27 +112,10 @@ namespace MdbConvertAssister
 
                 // 最後まで本文を読み込んだかどうかを調べる。
                 bool dataAv = stream.DataAvailable;
-                if ((!multiLines || resp.StartsWith("-ERR")) && !resp.EndsWith("\r\n"))
-                {
-                    read = 1;
-                }
-                else
-                {
-                    read = 0;
-                }
+                bool lineIncomplete = (!multiLines || resp.StartsWith("-ERR")) && !resp.EndsWith("\r\n");
+                bool multiLineIncomplete = multiLines && !resp.EndsWith("\r\n.\r\n");
 
-                bool v1 = read != 0;
-                int read2;
-                if (multiLines && !resp.EndsWith("\r\n.\r\n"))
-                    read2 = 1;
-                else
-                    read2 = 0;
-                bool v2 = read2 != 0;
-
-                if (dataAv || v1 || v2)
-                {
-                }
-                else
+                if (!dataAv && !lineIncomplete && !multiLineIncomplete)
                 {
                     break;
                 }
