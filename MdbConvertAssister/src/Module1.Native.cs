@@ -7,7 +7,6 @@ using System.Runtime.ConstrainedExecution;
 using System.Runtime.InteropServices;
 using System.Security;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Threading;
 using CrtImplementationDetails;
 using BeWeb;
@@ -856,7 +855,7 @@ internal partial class Module1
 				memoryStream.Write(buffer, 0, readCount);
 				result = Encoding.ASCII.GetString(memoryStream.ToArray(), 0, (int)memoryStream.Length);
 			}
-			while (readCount > 0 && (!result.EndsWith("\n") || Regex.IsMatch(result, @"(^|\n)[0-9]{3}-[^\n]*\n\z")));
+			while (readCount > 0 && !CMailConnectCS.IsReplyComplete(result));
 		}
 		catch (Exception)
 		{

@@ -207,7 +207,7 @@ namespace MdbConvertAssister
                     strReceived = enc.GetString(ms.ToArray(), 0, (int)ms.Length);
                 }
                 // 複数行のレスポンス (nnn-) は最後の行 (nnn ) まで受信する
-                while (offset > 0 && (!strReceived.EndsWith("\n") || Regex.IsMatch(strReceived, @"(^|\n)[0-9]{3}-[^\n]*\n\z")));
+                while (offset > 0 && !IsReplyComplete(strReceived));
             }
             catch
             {
@@ -215,6 +215,14 @@ namespace MdbConvertAssister
             ms.Close();
 
             return strReceived;
+        }
+
+        /// <summary>
+        /// SMTPのレスポンスを最後の行 (nnn ) まで受信したかどうか。RecvData とネイティブ層の ReadAscii が共に使う
+        /// </summary>
+        internal static bool IsReplyComplete(string strReceived)
+        {
+            return strReceived.EndsWith("\n") && !Regex.IsMatch(strReceived, @"(^|\n)[0-9]{3}-[^\n]*\n\z");
         }
 
         /// <summary>
