@@ -114,6 +114,8 @@ namespace MdbConvertAssister.Tests
         {
             CMailConnectCS cs = new CMailConnectCS();
             Assert.Equal("250-localhost\r\n250 OK\r\n", cs.RecvData(new PieceStream("250-localhost\r\n250 OK\r\n")));
+            // The connection drops after the first line: the error reaches the caller, not half a reply
+            Assert.Throws<IOException>(() => cs.RecvData(new PieceStream("250-localhost\r\n", true)));
 
             // RETR of a message that isn't there: a one-line -ERR reply to a multi-line command
             using (TcpClient client = new TcpClient(Host, 110))
@@ -133,8 +135,14 @@ namespace MdbConvertAssister.Tests
         // A reply that comes in several packets: at most 10 bytes a read
         class PieceStream : MemoryStream
         {
-            public PieceStream(string reply) : base(Encoding.ASCII.GetBytes(reply)) { }
-            public override int Read(byte[] buffer, int offset, int count) { return base.Read(buffer, offset, Math.Min(count, 10)); }
+            readonly bool m_bDrop;
+            public PieceStream(string reply, bool bDrop = false) : base(Encoding.ASCII.GetBytes(reply)) { m_bDrop = bDrop; }
+            public override int Read(byte[] buffer, int offset, int count)
+            {
+                int read = base.Read(buffer, offset, Math.Min(count, 10));
+                if (read == 0 && m_bDrop) throw new IOException("connection dropped");
+                return read;
+            }
         }
 
         [Fact]

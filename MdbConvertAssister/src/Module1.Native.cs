@@ -859,6 +859,7 @@ internal partial class Module1
 		}
 		catch (Exception)
 		{
+			throw;
 		}
 		memoryStream.Close();
 		return result;

@@ -211,6 +211,7 @@ namespace MdbConvertAssister
             }
             catch
             {
+                throw;
             }
             ms.Close();
 
